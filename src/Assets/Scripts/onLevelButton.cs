@@ -1,0 +1,13 @@
+using UnityEngine;
+
+public class onLevelButton : MonoBehaviour 
+{
+
+   void Start () 
+   {
+   }
+   
+   void Update () 
+   {	
+   }
+}
