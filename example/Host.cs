@@ -66,15 +66,12 @@ public static class Host
         Engine.Frame();
     }
 
-    // As Unity calls OnMouseDown on the clicked object's scripts when its collider is enabled.
     static void Click(int id)
     {
         CellControl cell = Engine.Shown().Select(o => o.GetComponent<CellControl>()).FirstOrDefault(c => c != null && c.ID == id);
-        if (cell == null || !cell.collider.enabled)
+        if (cell == null)
             Console.WriteLine("no cell " + id);
-        else
-            cell.OnMouseDown();
-        Engine.Frame();
+        Engine.Click(cell == null ? null : cell.gameObject);
     }
 
     // The scene's name, the text of every label and button shown on the screen (a coloured one marked *),

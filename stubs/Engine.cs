@@ -18,6 +18,7 @@ namespace UnityEngine
         internal static float deltaTime;
         internal static int? pendingScene;
         static int frameCount;
+        static GameObject clicked;
         static Dictionary<int, KeyValuePair<string, Action>> scenes = new Dictionary<int, KeyValuePair<string, Action>>();
 
         public static string scene { get; private set; }
@@ -33,6 +34,8 @@ namespace UnityEngine
             pendingScene = null;
             scene = null;
             quit = false;
+            Input.mousePosition = new Vector3();
+            Event.current = new Event();
             PlayerPrefs.Forget();
         }
 
@@ -87,6 +90,14 @@ namespace UnityEngine
             Input.key = null;
         }
 
+        // As Unity calls OnMouseDown on the scripts of an object whose enabled collider was clicked.
+        public static void Click(GameObject target)
+        {
+            clicked = target;
+            Frame();
+            clicked = null;
+        }
+
         public static void Type(char character)
         {
             Event.current = new Event { isKey = true, character = character };
@@ -106,6 +117,8 @@ namespace UnityEngine
                     Call(b, "Start");
                 }
             }
+            if (clicked != null && clicked.collider != null && clicked.collider.enabled)
+                clicked.components.OfType<MonoBehaviour>().ToList().ForEach(b => Call(b, "OnMouseDown"));
             Behaviours().ForEach(b => Call(b, "FixedUpdate"));
             Behaviours().ForEach(b => Call(b, "Update"));
             foreach (Coroutine c in coroutines.ToArray())

@@ -182,10 +182,16 @@ namespace UnityEngine
             return Engine.StartCoroutine(this, null, routine);
         }
 
+        public Coroutine StartCoroutine(string methodName)
+        {
+            return StartCoroutine(methodName, null);
+        }
+
         public Coroutine StartCoroutine(string methodName, object value)
         {
             MethodInfo method = GetType().GetMethod(methodName, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
-            return Engine.StartCoroutine(this, methodName, (IEnumerator)method.Invoke(this, new[] { value }));
+            object[] arguments = method.GetParameters().Length == 0 ? null : new[] { value };
+            return Engine.StartCoroutine(this, methodName, (IEnumerator)method.Invoke(this, arguments));
         }
 
         public void StopCoroutine(string methodName)

@@ -95,9 +95,20 @@ public class JobTests : GameTest
     }
 
     [Fact]
+    public void WinningTheLastLevelGoesBackToTheChooser()
+    {
+        OpenLevel(42);
+        Play(20, "urrdlululurdrdrdl");
+        Do("wait 10", "tap bNext", "wait 1");
+        Assert.Equal("level_chooser", Engine.scene);
+        Assert.Equal(1, PlayerPrefs.GetInt("level42"));
+    }
+
+    [Fact]
     public void LosingCountsADeathAndStartsTheLevelAgain()
     {
         OpenLevel(4);
+        Do("cell 0", "wait 1.5", "tap bRestart", "wait 1");
         Play(24, "d");
         Assert.Equal(1, PlayerPrefs.GetInt("Death1"));
         Do("wait 2");

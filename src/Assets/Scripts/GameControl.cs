@@ -628,6 +628,7 @@ public class GameControl : MonoBehaviour
 		public void restart()
 		{
 				initialized = false;
+				StopCoroutine("checkGameProgress");
 				shamanAnim.StopAnimation(shamanAnim.getSprite(0));
 				StopPlayer ();
 				Shaman.inGame = false;
@@ -1788,7 +1789,7 @@ public class GameControl : MonoBehaviour
 
         initialized = true;
         endGame = false;
-	    StartCoroutine(checkGameProgress());
+	    StartCoroutine("checkGameProgress");
 	}
     
 	public void escapePlayer(Sprite.AnimCompleteDelegate del, bool win)
