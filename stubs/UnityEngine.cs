@@ -92,7 +92,7 @@ namespace UnityEngine
         public Collider collider { get { return GetComponent<Collider>(); } }
         public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 
-        public bool activeInHierarchy
+        internal bool activeInHierarchy
         {
             get { return active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); }
         }
