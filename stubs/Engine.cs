@@ -79,8 +79,10 @@ namespace UnityEngine
         {
             Input.touchList = new[] { new Touch { phase = TouchPhase.Began, position = new Vector2(x, y) } };
             Input.mousePosition = new Vector3(x, y, 0);
+            Input.mouseDown = true;
             Frame();
             Input.touchList = new Touch[0];
+            Input.mouseDown = false;
         }
 
         public static void Press(KeyCode key)

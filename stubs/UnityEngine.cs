@@ -475,6 +475,7 @@ namespace UnityEngine
     {
         internal static Touch[] touchList = new Touch[0];
         internal static KeyCode? key;
+        internal static bool mouseDown;
 
         public static Touch[] touches { get { return touchList; } }
         public static Vector3 mousePosition { get; internal set; }
@@ -482,6 +483,11 @@ namespace UnityEngine
         public static bool GetKey(KeyCode code)
         {
             return key == code;
+        }
+
+        public static bool GetMouseButtonDown(int button)
+        {
+            return button == 0 && mouseDown;
         }
     }
 

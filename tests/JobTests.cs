@@ -26,7 +26,7 @@ public class JobTests : GameTest
     public void LevelChooserPagesMarksFinishedLevelsAndLoadsTheTouchedOne()
     {
         PlayerPrefs.SetInt("level23", 1);
-        Do("tap Start", "wait 2");
+        Do("tap Start", "wait 0.5", "tap 170 0", "wait 2");
         Assert.Contains("Button(Clone): 1 | 2 | 3 |", Host.Show());
         Do("tap 170 0", "wait 2");
         Assert.Contains("Button(Clone): 22 | 23* | 24 |", Host.Show());
@@ -136,6 +136,12 @@ public class JobTests : GameTest
         Assert.Equal("level_chooser", Engine.scene);
         Do("wait 1", "tap 3 30", "wait 5", "tap bPause", "tap bMenu", "wait 1");
         Assert.Equal("level_chooser", Engine.scene);
+        GameControl.mute = true;
+        Host.Start();
+        OpenLevel(4);
+        Do("tap bPause", "wait 1", "tap bSound", "tap bContinue", "wait 1");
+        Assert.False(Game.paused || Shown("bContinue"));
+        Assert.DoesNotContain("Exception", output.ToString());
     }
 
     [Fact]

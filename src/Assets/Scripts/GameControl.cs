@@ -237,8 +237,8 @@ public class GameControl : MonoBehaviour
         } else {
 					if (!mute) {
             Wind = (AudioSource)Instantiate (WindPrefab);
-					}
           DontDestroyOnLoad (Wind.gameObject);
+					}
         }
 
 				if (!mute) {
@@ -1866,7 +1866,7 @@ public class GameControl : MonoBehaviour
 	
 	public void Exit()
 	{
-      	if (!mute) {
+      	if (!mute && (Wind != null)) {
 			Wind.PlayOneShot(Wind.clip);
 		}
 		Application.LoadLevel(1);
@@ -2000,7 +2000,7 @@ public class GameControl : MonoBehaviour
 	{
 		pauseTime = Time.time;
 	
-		if (!mute) {
+		if (!mute && (Wind != null)) {
 			Wind.PlayOneShot (Wind.clip);
 		}
 		
@@ -2025,7 +2025,7 @@ public class GameControl : MonoBehaviour
 	
 	public void Resume()
 	{
-		if (!mute) {
+		if (!mute && (Wind != null)) {
 			Wind.PlayOneShot (Wind.clip);
 		}
   		

@@ -207,8 +207,8 @@ public string getParam(string name, string source) {
 	    	
 	    	Ray mouseRay = Camera.main.ScreenPointToRay(Input.mousePosition);
 		Vector3 mousePos = mouseRay.GetPoint(10);
-		if (mousePos.x>145f) {Next();touched = true;};
-		if (mousePos.x<-145f) {Prev();touched = true;};
+		if (Input.GetMouseButtonDown(0) && mousePos.x>145f) {Next();touched = true;};
+		if (Input.GetMouseButtonDown(0) && mousePos.x<-145f) {Prev();touched = true;};
 	}
       
 	private void checkLevelTouch() {
