@@ -227,8 +227,8 @@ public class GameControl : MonoBehaviour
 
         if (GameObject.FindGameObjectWithTag ("music") != null) {
             GameObject destroyMusic = GameObject.FindGameObjectWithTag ("music");
-            var a = (AudioSource)destroyMusic.GetComponent ("AudioSource");
-            a.Stop ();
+            var music = (AudioSource)destroyMusic.GetComponent ("AudioSource");
+            music.Stop ();
         }
 
         if (GameObject.FindGameObjectWithTag ("wind") != null) {
@@ -384,17 +384,17 @@ public class GameControl : MonoBehaviour
 				
     				if (levelNumber == 1)
     				{
-    						GameObject tutorial1_4 = (GameObject)Instantiate(Tutorial1);
-    						hideObject(tutorial1_4.transform.GetChild(1).gameObject); 
-    						hideObject(tutorial1_4.transform.GetChild(2).gameObject); 
-    						hideObject(tutorial1_4.transform.GetChild(3).gameObject); 
+    						GameObject tutorial1 = (GameObject)Instantiate(Tutorial1);
+    						hideObject(tutorial1.transform.GetChild(1).gameObject); 
+    						hideObject(tutorial1.transform.GetChild(2).gameObject); 
+    						hideObject(tutorial1.transform.GetChild(3).gameObject); 
     						PlayerPrefs.SetInt("tutorial1", 1);
     				}
 					
     				if (levelNumber == 2)
     				{
-    						GameObject tutorial2_0 = (GameObject)Instantiate(Tutorial2);
-    						hideObject(tutorial2_0.transform.GetChild(1).gameObject);    
+    						GameObject tutorial2 = (GameObject)Instantiate(Tutorial2);
+    						hideObject(tutorial2.transform.GetChild(1).gameObject);    
     						PlayerPrefs.SetInt("tutorial2", 1);
     				}
 				

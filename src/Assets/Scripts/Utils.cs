@@ -21,7 +21,7 @@ public class Utils : MonoBehaviour
 	
 	List<Vector2[]> UVlist = new List<Vector2[]>();
 
-	List<string> str = new List<string>();
+	List<string> lines = new List<string>();
 	TextAsset txt = (TextAsset)Resources.Load(dir, typeof(TextAsset));
 	txt.text.Trim();
 	
@@ -31,12 +31,12 @@ public class Utils : MonoBehaviour
 	resArr = txt.text.Split('\n');
 	for (int i = 0; i < resArr.Length; i++) {
 		if (resArr[i] != string.Empty) {
-		    str.Add(resArr[i]);			
+		    lines.Add(resArr[i]);			
 		}
 	}
 	
-	foreach (string stro in str) {
-	    string s = stro;
+	foreach (string line in lines) {
+	    string s = line;
 	    	    
 	    int ind1 = s.IndexOf(":")+1;
 	    int ind2 = s.IndexOf(",");
