@@ -516,12 +516,10 @@ public class GameControl : MonoBehaviour
 						{
 								intersection = false;
 								
-								float positive = 0;
 								float negative = 0;
 								
 								if (levelNumber <= 3) 
 								{
-										positive = 0;
 										negative = 0;
 								}                
 								
@@ -953,8 +951,6 @@ public class GameControl : MonoBehaviour
 	private void destroyLevel()
 	{
 		Shaman.inGame = false;
-		
-		float startTime = Time.time;
 		
 		destroy = true;
 		allowPlay = false;
@@ -1637,7 +1633,6 @@ public class GameControl : MonoBehaviour
                         if (curCell.status != 3 && curCell.arrow > 0)
                         {	
                             setCellState(curCell, 1);                            
-                            int ind = CellList.IndexOf(curCell);
                             CreateLight(curCell, true);
 
                             Debug.Log("Shaman cell" + Shaman.curCell); 
@@ -1759,15 +1754,12 @@ public class GameControl : MonoBehaviour
     
     public Cell getPlayerCell()
     {
-        int index = 0;        
         foreach (Cell cell in CellList)
         {
                 if (isInRect(Shaman.transform.position.x, Shaman.transform.position.y, cell.x, cell.y, cell.size, cell.size)) 
                 {
                         return cell;
                 }
-                
-                index++;
         }
         
         return null;
@@ -1957,14 +1949,12 @@ public class GameControl : MonoBehaviour
 		
 	public static bool isInRect(float x, float y, float rectX, float rectY, float rectW, float rectH) 
 	{
-			bool b = false;
-			
 			if (x > rectX - rectW/2 && x < rectX + rectW/2 && y < rectY + rectH/2 && y > rectY - rectH/2) 
 			{
 					return true;
 			}
 	
-			return b;
+			return false;
 	}
 
 	public void ReadLevel()

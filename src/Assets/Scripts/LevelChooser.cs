@@ -56,10 +56,8 @@ void Next() {
     GameControl.showObject("ArrowLeft");
     
     if ((level_set == 0) && (Time.time - list_time > 1.0f) &&(!loading)) {
-	int val = 0;
 	foreach (GameObject cell in CellList) {
 	    iTween.MoveAdd(cell, Vector3.left*370, 1.0f);
-	    val++;
 	}
 	level_set = 1;
 	list_time = Time.time;
@@ -70,10 +68,8 @@ void Prev() {
     GameControl.hideObject("ArrowLeft");
     GameControl.showObject("ArrowRight");
     if ((level_set == 1) && (Time.time - list_time > 1.0f) && (!loading)) {
-	int val = 0;
 	foreach (GameObject cell in CellList) {
 	    iTween.MoveAdd(cell, Vector3.right*370, 1.0f);
-	    val++;
 	}
 	level_set = 0;
 	list_time = Time.time;
@@ -239,7 +235,6 @@ public string getParam(string name, string source) {
 		int num =1;
 		foreach (GameObject cell in CellList) {
 			if (GameControl.isInRect(touchPos.x, touchPos.y, cell.transform.position.x, cell.transform.position.y, 35f,35f)) {
-			    	UIButton button = (UIButton)cell.GetComponent("UIButton");
 				selectedLevel = num;
 				touched = true;
 				break;

@@ -28,7 +28,6 @@ public class MainMenu : MonoBehaviour
 		DontDestroyOnLoad(wnd);
 	    }
 	}
-	GameObject Back = GameObject.Find("Back");
 	StartCoroutine(updateCurtain(0f));
 	GameObject music_obj = GameObject.FindGameObjectWithTag("music");
 	DontDestroyOnLoad(music_obj);

@@ -25,8 +25,6 @@ public class Utils : MonoBehaviour
 	TextAsset txt = (TextAsset)Resources.Load(dir, typeof(TextAsset));
 	txt.text.Trim();
 	
-	
-	List<string> stringSeparators = new List<string>();
 	string[] resArr;
 	resArr = txt.text.Split('\n');
 	for (int i = 0; i < resArr.Length; i++) {
