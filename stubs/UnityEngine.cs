@@ -340,7 +340,7 @@ namespace UnityEngine
 
     public class TextAsset : Object
     {
-        internal TextAsset(string text)
+        public TextAsset(string text)
         {
             this.text = text;
         }

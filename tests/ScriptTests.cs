@@ -66,6 +66,8 @@ public class ScriptTests : GameTest
         List<Vector2[]> frames = Utils.loadTextureSetting("frames/cells");
         Assert.Equal(19, frames.Count);
         Assert.Equal(new[] { new Vector2(64, 192), new Vector2(128, 256) }, frames[16]);
+        File.WriteAllText("Assets/Resources/frames/test.txt", "0:0,0,64,64;\r\n1:64,0,128,64;\r\n\r\n");
+        Assert.Equal(2, Utils.loadTextureSetting("frames/test").Count);
     }
 
     [Fact]
@@ -80,6 +82,8 @@ public class ScriptTests : GameTest
     {
         Utils.saveObject(new List<string> { "status:2;arrow:0;", "status:0;arrow:3;" }, "./Assets/Resources/levels/test.txt");
         Assert.Equal(new List<string> { "status:2;arrow:0;", "status:0;arrow:3;" }, Utils.loadObject("levels/test"));
+        File.WriteAllText("Assets/Resources/levels/test.txt", "status:2;arrow:0;\n \n");
+        Assert.Equal(new List<string> { "status:2;arrow:0;" }, Utils.loadObject("levels/test"));
     }
 
     [Fact]

@@ -52,10 +52,9 @@ public class LevelChooser : MonoBehaviour
     
 void Next() {
     
-    GameControl.hideObject("ArrowRight");
-    GameControl.showObject("ArrowLeft");
-    
     if ((level_set == 0) && (Time.time - list_time > 1.0f) &&(!loading)) {
+	GameControl.hideObject("ArrowRight");
+	GameControl.showObject("ArrowLeft");
 	foreach (GameObject cell in CellList) {
 	    iTween.MoveAdd(cell, Vector3.left*370, 1.0f);
 	}
@@ -65,9 +64,9 @@ void Next() {
 }
 
 void Prev() {
-    GameControl.hideObject("ArrowLeft");
-    GameControl.showObject("ArrowRight");
     if ((level_set == 1) && (Time.time - list_time > 1.0f) && (!loading)) {
+	GameControl.hideObject("ArrowLeft");
+	GameControl.showObject("ArrowRight");
 	foreach (GameObject cell in CellList) {
 	    iTween.MoveAdd(cell, Vector3.right*370, 1.0f);
 	}

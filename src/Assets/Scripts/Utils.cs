@@ -23,10 +23,10 @@ public class Utils : MonoBehaviour
 
 	List<string> lines = new List<string>();
 	TextAsset txt = (TextAsset)Resources.Load(dir, typeof(TextAsset));
-	txt.text.Trim();
+	string text = txt.text.Trim();
 	
 	string[] resArr;
-	resArr = txt.text.Split('\n');
+	resArr = text.Split('\n');
 	for (int i = 0; i < resArr.Length; i++) {
 		if (resArr[i] != string.Empty) {
 		    lines.Add(resArr[i]);			
@@ -97,10 +97,10 @@ public class Utils : MonoBehaviour
 	List<string> loadList = new List<string>();
 	try {	    
 	    TextAsset txt = (TextAsset)Resources.Load(path, typeof(TextAsset));
-	    txt.text.Trim();
+	    string text = txt.text.Trim();
 	    
 	    string[] resArr;
-	    resArr = txt.text.Split('\n');
+	    resArr = text.Split('\n');
 	    for (int i = 0; i < resArr.Length; i++) {
 		if (resArr[i] != string.Empty) {
 		    loadList.Add(resArr[i]);
@@ -109,11 +109,11 @@ public class Utils : MonoBehaviour
 	    return loadList;
 	} 
 	catch (Exception e) {
-	    TextAsset txt = (TextAsset)Resources.Load("./Assets/Resources/"+path, typeof(TextAsset));
-	    txt.text.Trim();
+	    TextAsset txt = new TextAsset(File.ReadAllText("./Assets/Resources/"+path+".txt"));
+	    string text = txt.text.Trim();
 	    
 	    string[] resArr;
-	    resArr = txt.text.Split('\n');
+	    resArr = text.Split('\n');
 	    for (int i = 0; i < resArr.Length; i++) {
 		if (resArr[i] != string.Empty) {
 		    loadList.Add(resArr[i]);
