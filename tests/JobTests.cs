@@ -35,7 +35,6 @@ public class JobTests : GameTest
         Do("tap 170 100", "wait 0.5", "tap -170 100", "wait 1.5");
         Assert.Contains("Button(Clone): 22 |", Host.Show());
         Assert.True(Shown("ArrowLeft") && !Shown("ArrowRight"));
-        Do("tap -170 0", "wait 2");
         Do("key escape", "wait 1");
         Assert.Equal("main_menu", Engine.scene);
         Do("tap Start", "wait 2", "tap 170 0", "wait 2", "tap -79 30", "wait 3");
